@@ -1285,7 +1285,7 @@ namespace FileBrowser
                 _conflictResolutionType = conflictDlg.ConflictResolution;
             }
             // Cancel-all is handled as "repeat Skip". The remaining conflicts are then passed over
-            // without further dialogs, because the repeat branch below acts only for Append.
+            // without further dialogs, because the repeat branch below acts only for Overwrite.
             if (conflictDlg.CancelAll)
             {
                 _repeatConflictResolution = true;
@@ -1294,8 +1294,8 @@ namespace FileBrowser
             // NOTE: We don't need to check if the target directory is the same
             // as the current path.  This has been checked in MoveFiles.
 
-            // Perform the move operation if the dialog was accepted and append was selected
-            if (conflictDlg.DialogResult == true && conflictDlg.ConflictResolution == ConflictResoutionDialog.ConflictResolutionType.Append)
+            // Perform the move operation if the dialog was accepted and Replace was selected
+            if (conflictDlg.DialogResult == true && conflictDlg.ConflictResolution == ConflictResoutionDialog.ConflictResolutionType.Overwrite)
             {
                 MoveFile(conflictDlg.SourceFile, _currentFileBrowserPath);
             }
@@ -1319,10 +1319,10 @@ namespace FileBrowser
                 }
                 else
                 {
-                    // With a repeated Append, every remaining conflict from the current index to
+                    // With a repeated Overwrite, every remaining conflict from the current index to
                     // the end is moved in one batch request. No more dialogs are shown. A repeated
                     // Skip simply stops here.
-                    if (_conflictResolutionType == ConflictResoutionDialog.ConflictResolutionType.Append)
+                    if (_conflictResolutionType == ConflictResoutionDialog.ConflictResolutionType.Overwrite)
                     {
                         // The array size is the number of remaining conflicts. For example, with 5
                         // conflicts and the index at 2, it holds 5-2=3 entries, copied from
@@ -1408,13 +1408,13 @@ namespace FileBrowser
                     var newNames = _editOperation.Files.Select(file => CopyConflictPrefix + file.NodeName);
                     var currentNames = DirectoryList.AllFilesAndFolders.Select(file => file.NodeName);
                     var conflictingEntries = newNames.Intersect(currentNames);
-                    // This loop carries forward only the names that still collide. For example,
-                    // with "a" and "b", where "Copy-a" already exists, newNames becomes just
-                    // "Copy-Copy-a" after one pass. The result can then hold fewer names than
-                    // there are files, and CopyFiles rejects a length mismatch.
+                    // Each pass keeps one name per file, in file order, and adds the prefix again
+                    // only to the names still taken. For example, with "a" and "b", where
+                    // "Copy-a" already exists, newNames becomes "Copy-Copy-a" and "Copy-b", so
+                    // CopyFiles gets a name for every file.
                     while (conflictingEntries.Count() > 0)
                     {
-                        newNames = conflictingEntries.Select(file => CopyConflictPrefix + file);
+                        newNames = newNames.Select(name => currentNames.Contains(name) ? CopyConflictPrefix + name : name).ToArray();
                         conflictingEntries = newNames.Intersect(currentNames);
                     }
                     CopyFiles(_editOperation.Files, _currentFileBrowserPath, newNames.ToArray());
@@ -1483,16 +1483,16 @@ namespace FileBrowser
                 _conflictResolutionType = conflictDlg.ConflictResolution;
             }
             // Cancel-all is handled as "repeat Skip". The remaining conflicts are then passed over
-            // without further dialogs, because the repeat branch below acts only for Append.
+            // without further dialogs, because the repeat branch below acts only for Overwrite.
             if (conflictDlg.CancelAll)
             {
                 _repeatConflictResolution = true;
                 _conflictResolutionType = ConflictResoutionDialog.ConflictResolutionType.Skip;
             }
 
-            // Perform the copy operation if the dialog was accepted and append was selected
+            // Perform the copy operation if the dialog was accepted and Replace was selected
             if (conflictDlg.DialogResult == true &&
-                conflictDlg.ConflictResolution == ConflictResoutionDialog.ConflictResolutionType.Append)
+                conflictDlg.ConflictResolution == ConflictResoutionDialog.ConflictResolutionType.Overwrite)
             {
                 CopyFile(conflictDlg.SourceFile, _currentFileBrowserPath, conflictDlg.SourceFile.NodeName);
             }
@@ -1515,10 +1515,10 @@ namespace FileBrowser
                 }
                 else
                 {
-                    // With a repeated Append, every remaining conflict from the current index to
+                    // With a repeated Overwrite, every remaining conflict from the current index to
                     // the end is copied in one batch under its own name. No more dialogs are
                     // shown.
-                    if (_conflictResolutionType == ConflictResoutionDialog.ConflictResolutionType.Append)
+                    if (_conflictResolutionType == ConflictResoutionDialog.ConflictResolutionType.Overwrite)
                     {
                         // The array size is the number of remaining conflicts. For example, with 5
                         // conflicts and the index at 2, it holds 5-2=3 entries.
@@ -1739,7 +1739,7 @@ namespace FileBrowser
                 // turns an OK answer into true and anything else into false.
                 bool deleteTheFolder = prompt ?
                     MessageBox.Show(string.Format(StringLibrary.ConfirmDeleteDialogText,
-                                                    StringLibrary.FileText, folderPath),
+                                                    StringLibrary.FolderText, folderPath),
                                                     StringLibrary.ConfirmDeleteDialogTitle,
                                                     MessageBoxButton.OKCancel) == MessageBoxResult.OK ? true : false : true;
 

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using FileBrowser.Models;
-using FileBrowser.Models.EditOperation;
+using static FileBrowser.Models.EditOperation;
 
 namespace FileBrowser.Dialogs {
     public partial class ConflictResoutionDialog : ChildWindow {

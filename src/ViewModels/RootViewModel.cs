@@ -1,5 +1,4 @@
 using FileBrowser.ViewModels;
-using FileBrowser.Views;
 using ni.auth.client;
 using FileBrowser.Models;
 using NationalInstruments.Web;

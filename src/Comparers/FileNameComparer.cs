@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using FileBrowser.Models;
+
+namespace FileBrowser.Comparers
+{
+    /// <summary>
+    /// Orders nodes by NodeName with an ordinal comparison, so sorting the source and target
+    /// conflict arrays with it pairs them up by index.
+    /// </summary>
+    public class FileNameComparer : IComparer<FileNodeInfo>
+    {
+        public int Compare(FileNodeInfo x, FileNodeInfo y)
+        {
+            if (object.ReferenceEquals(x, y))
+            {
+                return 0;
+            }
+            if (x == null)
+            {
+                return -1;
+            }
+            if (y == null)
+            {
+                return 1;
+            }
+            return string.CompareOrdinal(x.NodeName, y.NodeName);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace FileBrowser.Exceptions
+{
+    public class FileNameNotPermittedException : Exception
+    {
+        public FileNameNotPermittedException(string message)
+            : base(message)
+        {
+        }
+    }
+}
