@@ -1971,10 +1971,10 @@ namespace FileBrowser
                 editDlg.Closed += new EventHandler(EditDialogClosed);
 
                 StreamReader fileReader = new StreamReader(file);
-                // The detected encoding is kept so the edited text is written back in the same
-                // encoding.
-                editDlg.TextEncoding = fileReader.CurrentEncoding;
                 editDlg.Text = fileReader.ReadToEnd();
+                // The encoding detected while reading is kept so the edited text is written back
+                // in the same encoding.
+                editDlg.TextEncoding = fileReader.CurrentEncoding;
                 editDlg.Title = StringLibrary.EditFileDialogTitle + " " + this._editingFile;
                 // IF you don't use ShowDialog you have to manage the window closing manually.
                 editDlg.ShowDialog();
