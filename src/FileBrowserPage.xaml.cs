@@ -1392,7 +1392,7 @@ namespace FileBrowser
 
         /// <summary>
         /// Copies a list of files to a new location.  A conflict resolution
-        /// dialog box is populated and used if the user chooses the append
+        /// dialog box is populated and used if the user chooses the Replace
         /// option.
         /// </summary>
         private bool CopyFiles()

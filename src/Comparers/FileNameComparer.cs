@@ -11,18 +11,6 @@ namespace FileBrowser.Comparers
     {
         public int Compare(FileNodeInfo x, FileNodeInfo y)
         {
-            if (object.ReferenceEquals(x, y))
-            {
-                return 0;
-            }
-            if (x == null)
-            {
-                return -1;
-            }
-            if (y == null)
-            {
-                return 1;
-            }
             return string.CompareOrdinal(x.NodeName, y.NodeName);
         }
     }

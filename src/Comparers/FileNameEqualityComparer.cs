@@ -11,23 +11,11 @@ namespace FileBrowser.Comparers
     {
         public bool Equals(FileNodeInfo x, FileNodeInfo y)
         {
-            if (object.ReferenceEquals(x, y))
-            {
-                return true;
-            }
-            if (x == null || y == null)
-            {
-                return false;
-            }
-            return string.Equals(x.NodeName, y.NodeName);
+            return x.NodeName == y.NodeName;
         }
 
         public int GetHashCode(FileNodeInfo obj)
         {
-            if (obj == null || obj.NodeName == null)
-            {
-                return 0;
-            }
             return obj.NodeName.GetHashCode();
         }
     }

@@ -274,20 +274,16 @@ namespace System.Windows
         {
         }
 
-        internal void RaiseMouse(bool down, bool up)
+        internal void RaiseClick()
         {
             MouseButtonEventArgs e = new MouseButtonEventArgs();
-            if (down && MouseLeftButtonDown != null)
+            if (MouseLeftButtonDown != null)
             {
                 MouseLeftButtonDown(this, e);
             }
-            if (up && MouseLeftButtonUp != null)
+            if (MouseLeftButtonUp != null)
             {
                 MouseLeftButtonUp(this, e);
-            }
-            if (!down && !up && MouseMove != null)
-            {
-                MouseMove(this, e);
             }
         }
 

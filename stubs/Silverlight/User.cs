@@ -91,13 +91,7 @@ namespace System.Windows
                 grid.Select(new[] { item });
             }
             grid.Focus();
-            grid.RaiseMouse(true, false);
-            grid.RaiseMouse(false, true);
-        }
-
-        public static void MoveMouse(FrameworkElement element)
-        {
-            element.RaiseMouse(false, false);
+            grid.RaiseClick();
         }
 
         public static void SelectRows(DataGrid grid, params object[] items)
