@@ -6,7 +6,7 @@ using System.Windows.Controls;
 
 namespace System.Windows.Data
 {
-    public enum BindingMode { OneWay, TwoWay, OneTime }
+    public enum BindingMode { OneWay, TwoWay }
 
     public class Binding
     {

@@ -37,28 +37,12 @@ namespace System.Windows
 
     public class RoutedPropertyChangedEventArgs<T> : RoutedEventArgs
     {
-        public RoutedPropertyChangedEventArgs(T oldValue, T newValue)
-        {
-            OldValue = oldValue;
-            NewValue = newValue;
-        }
-
-        public T OldValue { get; private set; }
-        public T NewValue { get; private set; }
     }
 
     public delegate void RoutedPropertyChangedEventHandler<T>(object sender, RoutedPropertyChangedEventArgs<T> e);
 
     public class SizeChangedEventArgs : RoutedEventArgs
     {
-        internal SizeChangedEventArgs(Size previousSize, Size newSize)
-        {
-            PreviousSize = previousSize;
-            NewSize = newSize;
-        }
-
-        public Size PreviousSize { get; private set; }
-        public Size NewSize { get; private set; }
     }
 
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
@@ -289,11 +273,10 @@ namespace System.Windows
 
         internal void Resize(Size size)
         {
-            Size previous = RenderSize;
             RenderSize = size;
             if (SizeChanged != null)
             {
-                SizeChanged(this, new SizeChangedEventArgs(previous, size));
+                SizeChanged(this, new SizeChangedEventArgs());
             }
         }
     }
@@ -373,7 +356,6 @@ namespace System.Windows.Input
 
     public class MouseButtonEventArgs : MouseEventArgs
     {
-        public bool Handled { get; set; }
     }
 
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);

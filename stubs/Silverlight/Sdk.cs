@@ -29,7 +29,7 @@ namespace System.Windows.Controls
             }
             if (SelectedItemChanged != null)
             {
-                SelectedItemChanged(this, new RoutedPropertyChangedEventArgs<object>(old, item));
+                SelectedItemChanged(this, new RoutedPropertyChangedEventArgs<object>());
             }
         }
     }
@@ -146,7 +146,6 @@ namespace System.Windows.Controls
 
     public class DataGridBeginningEditEventArgs : EventArgs
     {
-        public bool Cancel { get; set; }
     }
 
     public class DataGridCellEditEndedEventArgs : EventArgs
@@ -245,14 +244,9 @@ namespace System.Windows.Controls
             {
                 return false;
             }
-            DataGridBeginningEditEventArgs args = new DataGridBeginningEditEventArgs();
             if (BeginningEdit != null)
             {
-                BeginningEdit(this, args);
-            }
-            if (args.Cancel)
-            {
-                return false;
+                BeginningEdit(this, new DataGridBeginningEditEventArgs());
             }
             _editingElement = (FrameworkElement)column.CellEditingTemplate.LoadContent();
             _editingElement.DataContext = item;

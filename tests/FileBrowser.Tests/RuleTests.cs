@@ -46,6 +46,17 @@ namespace FileBrowser.Tests
                 Assert.Equal(StringLibrary.ErrorDialogMessageText + "Not found: /c/a.txt", s.Messages.Single());
                 Assert.Equal("a.txt", s.Row("a.txt").NodeName);
                 Assert.Equal("/c/a.txt", s.Row("a.txt").FullPath);
+
+                // Typing the same name back is no rename: no error, and nothing sent for the missing file.
+                int refused = errors.Count;
+                s.Click("RenameFileButton");
+                TextBox cell = (TextBox)FocusManager.GetFocusedElement();
+                User.Type(cell, "x");
+                User.Type(cell, "a.txt");
+                User.Press(cell, Key.Enter);
+                s.Idle();
+                Assert.Single(s.Messages);
+                Assert.Equal(refused, errors.Count);
             }
         }
 
