@@ -229,6 +229,10 @@ namespace System.Windows.Controls
         // Selected items that leave the ItemsSource drop out of the selection.
         private void ItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (_selectedItems.Count == 0)
+            {
+                return;
+            }
             List<object> items = _itemsSource == null ? new List<object>() : _itemsSource.Cast<object>().ToList();
             if (_selectedItems.Any(item => !items.Contains(item)))
             {
