@@ -233,9 +233,12 @@ namespace FileBrowser
             if (_doubleClickTimer.IsEnabled)
             {
                 _doubleClickTimer.Stop();
-                // The cast assumes a row is selected. The first click of the pair normally selects
-                // one.
+                // A double click on the grid's empty area with no row selected does nothing.
                 FileNodeInfo data = (FileNodeInfo)thisDG.SelectedItem;
+                if (data == null)
+                {
+                    return;
+                }
 
                 // If it is a folder we are done...
                 if (data.NodeType == FileNodeInfo.Nodetype.Folder)
@@ -650,8 +653,12 @@ namespace FileBrowser
             IEnumerable<XElement> listElements = doc.Descendants("directory");
 
             // Set the current directory to whatever the NI Web Server returns as th current directory.
-            // That way slashes always line up where they are supposed to.
-            SetCurrentDirectory(listElements.First().Attribute("name").Value.Trim());
+            // That way slashes always line up where they are supposed to. Only the first listing does
+            // this: expanding a tree folder later leaves the folder the grid shows as the current one.
+            if (String.IsNullOrEmpty(_fileSeparator))
+            {
+                SetCurrentDirectory(listElements.First().Attribute("name").Value.Trim());
+            }
 
             foreach (XElement xe in listElements)
             {
@@ -1785,6 +1792,25 @@ namespace FileBrowser
         }
 
         /// <summary>
+        /// The folders deleted from the grid leave the tree as well, then the current folder is listed again.
+        /// </summary>
+        private void DeleteFoldersComplete(int errorCode, string errorString, Stream response, Object state)
+        {
+            if (errorCode == 0)
+            {
+                foreach (string folderPath in (IEnumerable<string>)state)
+                {
+                    TreeViewItem deletedTreeItem = (TreeViewItem)_folderTree.FindName(folderPath);
+                    if (deletedTreeItem != null)
+                    {
+                        ((ItemsControl)deletedTreeItem.Parent).Items.Remove(deletedTreeItem);
+                    }
+                }
+            }
+            GenericOperationComplete(errorCode, errorString, response, state);
+        }
+
+        /// <summary>
         /// Deletes a single file.
         /// </summary>
         /// <param name="filePath">The file's absolute path to be deleted.</param>
@@ -1877,8 +1903,8 @@ namespace FileBrowser
             {
                 FilesystemClient webClient = new FilesystemClient(_authClient.CreateWebRequest);
                 webClient.DeleteDirsAsync(App.HttpScheme, App.ServerIP, filesAndFolders.Folders.ToArray(),
-                                                    true, true, GenericOperationComplete);
-                // The folder delete reports through GenericOperationComplete, so this first
+                                                    true, true, DeleteFoldersComplete, filesAndFolders.Folders);
+                // The folder delete reports through DeleteFoldersComplete, so this first
                 // response is closed here. Otherwise nothing else would close it.
                 response.Close();
             }

@@ -46,9 +46,6 @@ namespace FileBrowser.Models
 
             FullPath = fullpath;
             _NodeName = nodename;
-            // Built from the full path, not the node name: every "%5C" becomes a backslash, so
-            // "logs%5Ca.txt" displays as "logs\a.txt".
-            NodeDisplayName = fullpath.Replace("%5C", "\\");
             // Null, empty, negative, non-numeric or over-range size text all give Size 0 instead
             // of failing construction.
             try
@@ -77,10 +74,13 @@ namespace FileBrowser.Models
             }
         }
 
+        /// <summary>
+        /// The node's own name, followed through renames: every "%5C" becomes a backslash, so
+        /// "logs%5Ca.txt" displays as "logs\a.txt".
+        /// </summary>
         public string NodeDisplayName 
         { 
-         get; 
-         set; 
+         get { return _NodeName.Replace("%5C", "\\"); }
         }
 
         public string FullPath 

@@ -104,9 +104,9 @@ namespace NationalInstruments.Web
             Delete(new string[] { path }, true, callback, state);
         }
 
-        public void DeleteDirsAsync(string scheme, string server, string[] paths, bool b1, bool b2, ResponseCallback callback)
+        public void DeleteDirsAsync(string scheme, string server, string[] paths, bool b1, bool b2, ResponseCallback callback, object state)
         {
-            Delete(paths, true, callback, null);
+            Delete(paths, true, callback, state);
         }
 
         public void MoveFileAsync(string scheme, string server, string from, string to, bool overwrite, ResponseCallback callback, object state = null)

@@ -82,11 +82,11 @@ namespace System.Windows
         }
 
         /// <summary>
-        /// Selects the row, focuses the grid and raises the mouse events a click raises.
+        /// Selects the row (none for the grid's empty area), focuses the grid and raises the mouse events a click raises.
         /// </summary>
         public static void ClickRow(DataGrid grid, object item)
         {
-            if (grid.SelectedItems.Count != 1 || grid.SelectedItem != item)
+            if (item != null && (grid.SelectedItems.Count != 1 || grid.SelectedItem != item))
             {
                 grid.Select(new[] { item });
             }

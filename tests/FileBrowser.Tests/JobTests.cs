@@ -45,6 +45,14 @@ namespace FileBrowser.Tests
                 User.Expand(s.Node("/c/data/inner"));
                 s.Idle();
                 Assert.Equal(new[] { "deep" }, s.Subfolders("/c/data/inner"));
+                // Expanding a folder the grid does not show leaves the open folder where it is.
+                Assert.Equal("/c/data", s.Crumb);
+
+                // A double click on the grid's empty area with no row selected does nothing.
+                User.ClickRow(s.Grid, null);
+                User.ClickRow(s.Grid, null);
+                s.Idle();
+                Assert.Equal("/c/data", s.Crumb);
 
                 s.DoubleClick("inner");
                 Assert.Equal("/c/data/inner", s.Crumb);
@@ -193,6 +201,7 @@ namespace FileBrowser.Tests
                 Assert.Equal("a.txt", s.Read("b.zip"));
                 Assert.Equal(new[] { "b.zip" }, s.Rows);
                 Assert.Equal("Images/zipfile.png", s.Row("b.zip").NodeIcon.UriSource.OriginalString);
+                Assert.Equal("b.zip", s.Row("b.zip").NodeDisplayName);
             }
         }
 
@@ -285,6 +294,7 @@ namespace FileBrowser.Tests
                 s.Click("DeleteFileButton");
                 Assert.Equal(string.Format(StringLibrary.DeleteMulitpleObjectsFormatText, 2), s.Messages.Last());
                 Assert.False(s.Has("b.txt") || s.Has("more"));
+                Assert.Null(s.Node("/c/more"));
                 Assert.False(s.Find<Button>("PasteFileButton").IsEnabled);
 
                 s.Open("/c/data");
