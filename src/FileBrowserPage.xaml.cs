@@ -1414,16 +1414,20 @@ namespace FileBrowser
                 {
                     var newNames = _editOperation.Files.Select(file => CopyConflictPrefix + file.NodeName);
                     var currentNames = DirectoryList.AllFilesAndFolders.Select(file => file.NodeName);
-                    var conflictingEntries = newNames.Intersect(currentNames);
-                    // Each pass keeps one name per file, in file order, and adds the prefix again
-                    // only to the names still taken. For example, with "a" and "b", where
-                    // "Copy-a" already exists, newNames becomes "Copy-Copy-a" and "Copy-b", so
-                    // CopyFiles gets a name for every file.
-                    while (conflictingEntries.Count() > 0)
+                    // Each file in turn adds the prefix again while its name is listed or already
+                    // given to an earlier file. For example, with "a", "b" and "Copy-a" selected,
+                    // where all three exist, newNames becomes "Copy-Copy-a", "Copy-b" and
+                    // "Copy-Copy-Copy-a", so CopyFiles gets a name of its own for every file.
+                    var takenNames = currentNames.ToList();
+                    newNames = newNames.Select(name =>
                     {
-                        newNames = newNames.Select(name => currentNames.Contains(name) ? CopyConflictPrefix + name : name).ToArray();
-                        conflictingEntries = newNames.Intersect(currentNames);
-                    }
+                        while (takenNames.Contains(name))
+                        {
+                            name = CopyConflictPrefix + name;
+                        }
+                        takenNames.Add(name);
+                        return name;
+                    }).ToArray();
                     CopyFiles(_editOperation.Files, _currentFileBrowserPath, newNames.ToArray());
                     return retVal;
                 }

@@ -212,16 +212,17 @@ namespace FileBrowser.Tests
             {
                 s.Start();
                 s.Open("/c/");
-                s.Select("a.txt", "b.txt");
+                s.Select("a.txt", "b.txt", "Copy-a.txt");
                 s.Click("CopyFileButton");
                 s.Click("PasteFileButton");
                 Assert.Equal("a.txt", s.Read("Copy-Copy-a.txt"));
                 Assert.Equal("b.txt", s.Read("Copy-b.txt"));
+                Assert.Equal("Copy-a.txt", s.Read("Copy-Copy-Copy-a.txt"));
                 Assert.Equal("Copy-a.txt", s.Read("Copy-a.txt"));
 
                 s.Open("/c/data");
                 s.Click("PasteFileButton");
-                Assert.Equal(new[] { "a.txt", "b.txt" }, s.Rows);
+                Assert.Equal(new[] { "Copy-a.txt", "a.txt", "b.txt" }, s.Rows);
                 Assert.Equal("a.txt", s.Read("data/a.txt"));
                 Assert.True(s.Has("a.txt"));
             }
