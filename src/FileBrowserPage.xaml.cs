@@ -196,7 +196,7 @@ namespace FileBrowser
                     // Any width left over after the columns is split evenly among them. The 18 px
                     // allowance is kept out of the share. For example, a 618 px grid with columns
                     // totalling 450 gives (618-18-450)/3 = 50 px extra to each column.
-                    double sizeChange = ((DataGrid)(sender)).RenderSize.Width - 18 - totalSizeNow;
+                    double sizeChange = dataGrid.RenderSize.Width - 18 - totalSizeNow;
                     // Distribute the px equally across the columns.
                     foreach (DataGridColumn column in dataGrid.Columns)
                     {
@@ -555,8 +555,8 @@ namespace FileBrowser
                             }
                         }
 
-                        int fileCount = filesSelected.Count();
-                        int folderCount = foldersSelected.Count();
+                        int fileCount = filesSelected.Count;
+                        int folderCount = foldersSelected.Count;
 
                         // Files only: copy, cut and delete apply to any number of them. Edit,
                         // rename and download need exactly one file. Any folder in the selection
@@ -977,7 +977,7 @@ namespace FileBrowser
                     foreach (FileInfo file in fileDialog.Files)
                     {
                         // Send a count of files yet to be uploaded to the callback
-                        UploadCompleteArgs arg = new UploadCompleteArgs(fileCount - (count), waitDlg);
+                        UploadCompleteArgs arg = new UploadCompleteArgs(fileCount - count, waitDlg);
 
                         // Upload each file async
                         webClient.UploadFileAsync(file, App.HttpScheme, App.ServerIP, _currentFileBrowserPath, true, UploadComplete, arg);
@@ -1002,8 +1002,7 @@ namespace FileBrowser
             if (arg.Count == 0)
             {
                 // Close the upload waiting dialog
-                WaitDialog tempDlg = arg.WaitDlg;
-                tempDlg.Close();
+                arg.WaitDlg.Close();
             }
             GenericOperationComplete(errorCode, errorString, response, null);
         }
@@ -1230,7 +1229,7 @@ namespace FileBrowser
             try
             {
                 // First check to see if we need to do a move at all...
-                if (App.PathHelper.Split((_editOperation.Files.First()).FullPath)[0] != _currentFileBrowserPath)
+                if (App.PathHelper.Split(_editOperation.Files.First().FullPath)[0] != _currentFileBrowserPath)
                 {
                     // Find the name collisions in the target list first...
                     _editOperation.ConflictingSourceFiles =
@@ -1410,7 +1409,7 @@ namespace FileBrowser
 
                 // In this case we just have to append a known prefix to all files...
                 // First check to see if we need to do a copy at all...
-                if (App.PathHelper.Split((_editOperation.Files.First()).FullPath)[0] == _currentFileBrowserPath)
+                if (App.PathHelper.Split(_editOperation.Files.First().FullPath)[0] == _currentFileBrowserPath)
                 {
                     var newNames = _editOperation.Files.Select(file => CopyConflictPrefix + file.NodeName);
                     var currentNames = DirectoryList.AllFilesAndFolders.Select(file => file.NodeName);
@@ -1746,13 +1745,13 @@ namespace FileBrowser
             FilesystemClient webClient = new FilesystemClient(this._authClient.CreateWebRequest);
             try
             {
-                // With prompt false, the folder is deleted without asking. The nested conditional
-                // turns an OK answer into true and anything else into false.
+                // With prompt false, the folder is deleted without asking. Otherwise only an OK
+                // answer deletes it.
                 bool deleteTheFolder = prompt ?
                     MessageBox.Show(string.Format(StringLibrary.ConfirmDeleteDialogText,
                                                     StringLibrary.FolderText, folderPath),
                                                     StringLibrary.ConfirmDeleteDialogTitle,
-                                                    MessageBoxButton.OKCancel) == MessageBoxResult.OK ? true : false : true;
+                                                    MessageBoxButton.OKCancel) == MessageBoxResult.OK : true;
 
                 if (deleteTheFolder)
                 {
@@ -1828,7 +1827,7 @@ namespace FileBrowser
                     MessageBox.Show(string.Format(StringLibrary.ConfirmDeleteDialogText,
                                                     StringLibrary.FileText, filePath),
                                                     StringLibrary.ConfirmDeleteDialogTitle,
-                                                    MessageBoxButton.OKCancel) == MessageBoxResult.OK ? true : false : true;
+                                                    MessageBoxButton.OKCancel) == MessageBoxResult.OK : true;
                 if (deleteTheFile)
                 {
                     // The single-file delete is shaped like a batch with no folders, so

@@ -32,8 +32,7 @@ namespace FileBrowser.Models
         {
             if (type == Nodetype.Folder)
             {
-                ImageSource imagesource = new BitmapImage(new Uri("Images/Folder_closed.png", UriKind.Relative));
-                NodeIcon = imagesource as BitmapImage;
+                NodeIcon = new BitmapImage(new Uri("Images/Folder_closed.png", UriKind.Relative));
                 NodeType = Nodetype.Folder;
             }
             else
@@ -270,8 +269,7 @@ namespace FileBrowser.Models
                     break;
             }
 
-            ImageSource imagesource = new BitmapImage(new Uri(filepath, UriKind.Relative));
-            NodeIcon = imagesource as BitmapImage; 
+            NodeIcon = new BitmapImage(new Uri(filepath, UriKind.Relative));
         }
 
         /// <summary>
